@@ -15,7 +15,7 @@ namespace artbook_tests
     /// <summary>
     /// Runs the program as Main does, under Xvfb, one game to a process (MonoGame can't start a
     /// second game in a process): each test starts this assembly again with the name of a
-    /// script, which the game steps once a frame. Each number the script yields is a count of
+    /// script, which the game steps once a drawn frame. Each number the script yields is a count of
     /// frames to wait. Input goes through the X server with xdotool.
     /// </summary>
     public static class GameRun
@@ -43,12 +43,16 @@ namespace artbook_tests
             get { return Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "QuadrilateralCowboy/artbook/settings.txt"); }
         }
 
-        class Script : GameComponent
+        /// <summary>
+        /// Steps once a drawn frame, after that frame's updates, so that the input sent in one
+        /// step has been through the window's events before the next.
+        /// </summary>
+        class Script : DrawableGameComponent
         {
             readonly IEnumerator<int> steps;
             int wait;
             public Script(Game game, IEnumerator<int> steps) : base(game) { this.steps = steps; }
-            public override void Update(GameTime gameTime)
+            public override void Draw(GameTime gameTime)
             {
                 if (wait-- > 0) return;
                 if (steps.MoveNext()) wait = steps.Current - 1;
@@ -162,11 +166,6 @@ namespace artbook_tests
             MoveTo(game, x, y);
             yield return 2;
             foreach (int f in Press("1")) yield return f;
-        }
-
-        public static IEnumerable<int> Frames(int count)
-        {
-            yield return count;
         }
     }
 }
