@@ -135,7 +135,8 @@ namespace artbook_tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        /// <summary>Runs xdotool; x and y of mouse commands are in the window's client area.</summary>
+        /// <summary>Runs xdotool. While a button is held, move with mousemove_relative: the game
+        /// does not see an absolute move until the pointer moves again.</summary>
         public static void Xdo(params string[] args)
         {
             ProcessStartInfo info = new ProcessStartInfo("xdotool");
