@@ -76,12 +76,12 @@ namespace artbook_fna
             int elapsed = gameTime.ElapsedGameTime.Milliseconds;
             if (state == ScreenState.TransitionOn)
             {
-                transitionTimer += elapsed;
+                // A screen stays in TransitionOn for one frame at transition 1, so a page that
+                // animates only while coming on draws its final frame.
                 if (transitionTimer >= transitionOnTime)
-                {
-                    transitionTimer = transitionOnTime;
                     state = ScreenState.Active;
-                }
+                else
+                    transitionTimer = System.Math.Min(transitionTimer + elapsed, transitionOnTime);
             }
             else if (state == ScreenState.TransitionOff)
             {
