@@ -162,6 +162,17 @@ namespace artbook_tests
             yield return 3;
         }
 
+        /// <summary>Holds the left button for some frames, moves by dx, dy and lets go.</summary>
+        public static IEnumerable<int> Drag(int dx, int dy, int holdFrames)
+        {
+            Xdo("mousedown", "1");
+            yield return holdFrames;
+            Xdo("mousemove_relative", "--", dx.ToString(), dy.ToString());
+            yield return 3;
+            Xdo("mouseup", "1");
+            yield return 2;
+        }
+
         public static IEnumerable<int> Click(ScreenManager game, int x, int y)
         {
             MoveTo(game, x, y);

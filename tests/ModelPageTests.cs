@@ -45,12 +45,7 @@ namespace artbook_tests
             yield return 30;
 
             // A press held past the click time is a drag: it scrolls and opens nothing.
-            Xdo("mousedown", "1");
-            yield return 30;
-            Xdo("mousemove_relative", "--", "-40", "0");
-            yield return 3;
-            Xdo("mouseup", "1");
-            yield return 3;
+            foreach (int f in Drag(-40, 0, 30)) yield return f;
             Assert.Same(list, Top(game));
             Assert.True(entries[0].getModelPosition.Z > 0);
 
@@ -79,12 +74,7 @@ namespace artbook_tests
             object modelViewer = Field<object>(viewer, "modelViewer");
             MoveTo(game, 640, 300);
             yield return 2;
-            Xdo("mousedown", "1");
-            yield return 2;
-            Xdo("mousemove_relative", "--", "60", "20");
-            yield return 2;
-            Xdo("mouseup", "1");
-            yield return 2;
+            foreach (int f in Drag(60, 20, 2)) yield return f;
             Assert.NotEqual(Matrix.Identity, Field<Matrix>(modelViewer, "modelRotation"));
             Camera camera = Field<Camera>(modelViewer, "camera");
             Assert.Equal(5000f, camera.cameraPosition.X);

@@ -50,12 +50,7 @@ namespace artbook_tests
             Assert.Equal("normal", State(page));
 
             float x = page.camera2D.Pos.X;
-            Xdo("mousedown", "1");
-            yield return 3;
-            Xdo("mousemove_relative", "--", "-20", "0");
-            yield return 3;
-            Xdo("mouseup", "1");
-            yield return 2;
+            foreach (int f in Drag(-20, 0, 3)) yield return f;
             Assert.True(page.camera2D.Pos.X > x);
 
             foreach (int f in Press("Escape")) yield return f;
