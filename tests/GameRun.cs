@@ -38,9 +38,15 @@ namespace artbook_tests
             return dir;
         }
 
+        /// <summary>The settings file's path, as SettingsManager chose it under this process's
+        /// $XDG_DATA_HOME.</summary>
         public static string SettingsPath
         {
-            get { return Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "QuadrilateralCowboy/artbook/settings.txt"); }
+            get
+            {
+                return (string)typeof(SettingsManager).GetField("SETTINGS_FILEPATH",
+                    BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            }
         }
 
         /// <summary>
@@ -69,6 +75,8 @@ namespace artbook_tests
                 BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             try
             {
+                string settings = Environment.GetEnvironmentVariable("ARTBOOK_SETTINGS");
+                if (settings != null) File.WriteAllText(SettingsPath, settings);
                 using (ScreenManager game = new ScreenManager())
                 {
                     IEnumerable<int> steps = (IEnumerable<int>)method.Invoke(null, new object[] { game });
@@ -85,22 +93,19 @@ namespace artbook_tests
         }
 
         /// <summary>
-        /// Runs the script in a new process with its own settings folder, holding the given
-        /// settings file if any; returns that folder. Fails the test if the script fails.
+        /// Runs the script in a new process with its own settings folder, where that process
+        /// writes the given settings file if any; returns that folder. Fails the test if the
+        /// script fails.
         /// </summary>
         public static string Run(Func<ScreenManager, IEnumerable<int>> script, string settings = null)
         {
             string data = NewFolder();
-            if (settings != null)
-            {
-                Directory.CreateDirectory(Path.Combine(data, "QuadrilateralCowboy/artbook"));
-                File.WriteAllText(Path.Combine(data, "QuadrilateralCowboy/artbook/settings.txt"), settings);
-            }
             ProcessStartInfo info = new ProcessStartInfo("dotnet");
             info.ArgumentList.Add("exec");
             info.ArgumentList.Add(typeof(GameRun).Assembly.Location);
             info.Environment["ARTBOOK_SCRIPT"] = script.Method.DeclaringType.FullName + "." + script.Method.Name;
             info.Environment["XDG_DATA_HOME"] = data;
+            if (settings != null) info.Environment["ARTBOOK_SETTINGS"] = settings;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
             using (Process p = Process.Start(info))

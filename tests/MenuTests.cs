@@ -16,7 +16,8 @@ namespace artbook_tests
         public void ThePauseMenuMutesAndSavesOpensItsPagesClosesOnEscapeAndQuits()
         {
             string data = Run(PauseMenu);
-            string saved = File.ReadAllText(Path.Combine(data, "QuadrilateralCowboy/artbook/settings.txt"));
+            string file = Assert.Single(Directory.GetFiles(data, "settings.txt", SearchOption.AllDirectories));
+            string saved = File.ReadAllText(file);
             Assert.Contains("audio = 0", saved);
         }
 
