@@ -24,15 +24,15 @@ namespace artbook_fna
 			{
 				foreach (var meshPart in mesh.MeshParts)
 				{
-					// The position is read from the first three floats of each vertex. The stride
-					// and the data size are assumed to be multiples of 4 bytes, the size of a
-					// float.
+					// The position is read from the first three floats of each vertex, starting at
+					// the part's own VertexOffset in a buffer that parts may share. The stride and
+					// the data size are assumed to be multiples of 4 bytes, the size of a float.
 					var stride = meshPart.VertexBuffer.VertexDeclaration.VertexStride;
 					var vertexSize = meshPart.NumVertices * stride;
 
 					//divide by 4 to put it into a float[] buffer
 					var vertexData = new float[vertexSize / 4];
-					meshPart.VertexBuffer.GetData<float>(vertexData);
+					meshPart.VertexBuffer.GetData<float>(meshPart.VertexOffset * stride, vertexData, 0, vertexData.Length, 4);
 					// Steps one whole vertex at a time. A 32-byte stride gives 8 floats, so i
 					// advances by 8.
 					for (int i = 0; i < vertexSize / 4; i += stride / 4)

@@ -125,6 +125,19 @@ namespace artbook_tests
         static IEnumerable<int> ListEntryRules(ScreenManager game)
         {
             foreach (int f in UntilTitle(game)) yield return f;
+            // Two parts of one mesh share a vertex buffer; the second starts two vertices in.
+            VertexBuffer buffer = new VertexBuffer(game.GraphicsDevice, VertexPositionColor.VertexDeclaration, 4, BufferUsage.None);
+            buffer.SetData(new[] { new VertexPositionColor(Vector3.Zero, Color.White), new VertexPositionColor(Vector3.One, Color.White),
+                new VertexPositionColor(new Vector3(-5, 0, 0), Color.White), new VertexPositionColor(new Vector3(10, 2, 3), Color.White) });
+#pragma warning disable CS0618 // the parts are built by hand, with the constructor MonoGame marks obsolete
+            ModelMesh mesh = new ModelMesh(game.GraphicsDevice, new List<ModelMeshPart> {
+                new ModelMeshPart { VertexBuffer = buffer, NumVertices = 2 },
+                new ModelMeshPart { VertexBuffer = buffer, VertexOffset = 2, NumVertices = 2 } });
+#pragma warning restore CS0618
+            mesh.ParentBone = new ModelBone { Transform = Matrix.Identity };
+            Model model = new Model(game.GraphicsDevice, new List<ModelBone> { mesh.ParentBone }, new List<ModelMesh> { mesh });
+            Assert.Equal(new BoundingBox(new Vector3(-5, 0, 0), new Vector3(10, 2, 3)), Helpers.GetBoundingBox(model));
+
             ListEntry entry = new ListEntry("Crate", "models\\crate\\crate", "", 4000);
             entry.LoadModel(game.Content);
             entry.SetModelInitialPosition(new Vector3(-14000, -900, 0));
