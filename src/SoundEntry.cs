@@ -100,7 +100,7 @@ namespace artbook_fna
 
             // update reels
 
-            if (soundInstance.State == SoundState.Playing || playTimer < MIN_PLAYTIME)
+            if (soundInstance.State == SoundState.Playing || (spinState == SpinState.spinning && playTimer < MIN_PLAYTIME))
             {
                 reelRotation1 += gameTime.ElapsedGameTime.Milliseconds * -0.005f;
                 reelRotation2 += gameTime.ElapsedGameTime.Milliseconds * -0.007f;

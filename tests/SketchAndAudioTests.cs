@@ -78,6 +78,8 @@ namespace artbook_tests
             Assert.Equal(new[] { "0.50", "1.25", "2.00" },
                 new[] { Field<string>(entries[0], "displayLength"), Field<string>(entries[1], "displayLength"), Field<string>(entries[2], "displayLength") });
             yield return 20;
+            // A clip that has never played keeps its reels still.
+            Assert.Equal(0f, Field<float>(entries[0], "reelRotation1"));
 
             foreach (int f in Press("Up")) yield return f;
             Assert.Equal(2, Field<int>(page, "selectedIndex"));
