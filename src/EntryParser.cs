@@ -37,14 +37,14 @@ namespace artbook_fna
 			bool parsing = true;
 			while(parsing)
 			{
-				// Each entry is the text between a '{' and the next '}'. Nested braces are not
-				// supported, and text outside braces is ignored.
+				// Each entry is the text between a '{' and the next '}' after it. Nested braces are
+				// not supported, and text outside braces is ignored.
 				int startBrace = body.IndexOf('{', currentPosition);
 				if(startBrace<0)
 				{
 					return returnList.ToArray();
 				}
-				int endbrace = body.IndexOf('}', currentPosition);
+				int endbrace = body.IndexOf('}', startBrace);
 				if(endbrace<0)
 				{
 					return returnList.ToArray();
