@@ -149,8 +149,8 @@ namespace artbook_fna
             }
             else if (pageState == ImagePageState.normal)
             {
-                // The intro slide from X -2000 runs only in the normal state. It stops advancing
-                // once a zoom begins, and it runs to completion only once.
+                // The intro slide from X -2000 runs only in the normal state. A zoom ends it, so it
+                // never resumes after the zoom-out.
                 if (introTimer < INTROTIME)
                 {
                     introTimer = (int)MathHelper.Min(introTimer + gameTime.ElapsedGameTime.Milliseconds, INTROTIME);
@@ -234,6 +234,7 @@ namespace artbook_fna
                     cameraEndPos = conceptImages[hoveringImage].getCenter;
                     pageState = ImagePageState.zooming;
                     zoomTimer = 0;
+                    introTimer = INTROTIME;
                     Globals.ui_whooshlow1.Play(0.2f, 0, 0);
                 }
 
