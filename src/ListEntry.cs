@@ -71,7 +71,7 @@ namespace artbook_fna
 			modelPosition = _position;
 			// Shifts the model by its own Min.X, so that its edge rather than its origin lines up
 			// at the given position.
-			modelPosition.X += boundingbox.Min.X;
+			modelPosition.X -= boundingbox.Min.X;
 		}
 		
 		string modelPath;

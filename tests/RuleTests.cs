@@ -141,7 +141,8 @@ namespace artbook_tests
             ListEntry entry = new ListEntry("Crate", "models\\crate\\crate", "", 4000);
             entry.LoadModel(game.Content);
             entry.SetModelInitialPosition(new Vector3(-14000, -900, 0));
-            Assert.Equal(-14500f, entry.getModelPosition.X);
+            // The crate's box reaches 500 below its origin in X; that edge lands on the given X.
+            Assert.Equal(-13500f, entry.getModelPosition.X);
             Ray Across(float z) { return new Ray(new Vector3(0, -900, z), -Vector3.UnitX); }
             Assert.True(entry.CheckRayIntersection(Across(1400)));
             Assert.False(entry.CheckRayIntersection(Across(1600)));
