@@ -636,8 +636,8 @@ namespace artbook_fna
                  
                 if (lastMouseY != newMouseY)
                 {
-                    // Drag scrolling sets the offset directly, outside the eased scroll. A running
-                    // eased scroll will overwrite it on its next frame.
+                    // Drag scrolling sets the offset directly, and moves a running eased scroll
+                    // along with it.
                     UpdateScroll(newMouseY - lastMouseY);
                     lastMouseY = newMouseY;
                 }
@@ -669,6 +669,8 @@ namespace artbook_fna
         private void UpdateScroll(int delta)
         {
             scrollPos += delta;
+            scrollStartPos += delta;
+            scrollEndPos += delta;
 
             for (int i = 0; i < soundEntries.Count; ++i)
             {
@@ -717,9 +719,9 @@ namespace artbook_fna
             scrolling = true;
             scrollTimer = 0;
             scrollStartPos = scrollPos;
-            // The target moves by wheel delta times frame time. A delta of 120 at 16 ms gives
-            // 120*0.1*16 = 192 px.
-            scrollEndPos = scrollPos + amount * SCROLLAMOUNT * gameTime.ElapsedGameTime.Milliseconds;
+            // The target moves on from the running scroll's target by wheel delta times frame
+            // time. A delta of 120 at 16 ms gives 120*0.1*16 = 192 px.
+            scrollEndPos += amount * SCROLLAMOUNT * gameTime.ElapsedGameTime.Milliseconds;
         }
 
         private void ScrollListAbsolute(GameTime gameTime, int targetPos)

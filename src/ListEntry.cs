@@ -137,11 +137,15 @@ namespace artbook_fna
 		public void SetPositionDeltaDirect(float delta)
 		{
 			scrollOffset.Z += delta;
+			// A running ease moves along with it, so the direct step is kept.
+			lerpStartPosition.Z += delta;
+			lerpEndPosition.Z += delta;
 		}
 		
 		/// <summary>
 		/// Starts a fresh 300 ms ease from the current offset, so a call made during a running
-		/// scroll continues from the current in-between offset instead of jumping.
+		/// scroll continues from the current in-between offset instead of jumping, toward the
+		/// running ease's end plus delta, so quick wheel ticks add up.
 		/// </summary>
 		public void SetPositionDeltaLerp(float delta)
 		{
@@ -151,7 +155,7 @@ namespace artbook_fna
 			
 			//store the existing position
 			lerpStartPosition = scrollOffset;			
-			lerpEndPosition = scrollOffset + new Vector3(0,0,delta);
+			lerpEndPosition += new Vector3(0,0,delta);
 		}
 		
 		/// <summary>
