@@ -62,7 +62,7 @@ namespace artbook_fna
 		
 		public static Texture2D dropshadow;
 		public static Texture2D reel;
-		public static Texture2D texture;
+		public static Texture2D icon_texture;
 
 		//sounds
 		public static SoundEffect ui_click;
@@ -102,8 +102,7 @@ namespace artbook_fna
 
 			dropshadow = Content.Load<Texture2D> (@"textures\dropshadow");
 			reel = Content.Load<Texture2D> (@"textures\reel");
-			// The field is named texture, but the asset is icon_texture.
-			texture = Content.Load<Texture2D> (@"textures\icon_texture");
+			icon_texture = Content.Load<Texture2D> (@"textures\icon_texture");
 			
 			ui_click = Content.Load<SoundEffect>(@"sound_ui\click");
 			ui_whooshlow1 = Content.Load<SoundEffect> (@"sound_ui\whooshlow1");

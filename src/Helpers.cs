@@ -28,14 +28,14 @@ namespace artbook_fna
 					// the part's own VertexOffset in a buffer that parts may share. The stride and
 					// the data size are assumed to be multiples of 4 bytes, the size of a float.
 					var stride = meshPart.VertexBuffer.VertexDeclaration.VertexStride;
-					var vertexSize = meshPart.NumVertices * stride;
+					var vertexDataSize = meshPart.NumVertices * stride;
 
 					//divide by 4 to put it into a float[] buffer
-					var vertexData = new float[vertexSize / 4];
+					var vertexData = new float[vertexDataSize / 4];
 					meshPart.VertexBuffer.GetData<float>(meshPart.VertexOffset * stride, vertexData, 0, vertexData.Length, 4);
 					// Steps one whole vertex at a time. A 32-byte stride gives 8 floats, so i
 					// advances by 8.
-					for (int i = 0; i < vertexSize / 4; i += stride / 4)
+					for (int i = 0; i < vertexDataSize / 4; i += stride / 4)
 					{
 						Vector3 transformedPosition;
 						Vector3 position = new Vector3(
@@ -66,7 +66,7 @@ namespace artbook_fna
 		{
 			Quaternion startRotation;
 			Quaternion endRotation;
-			Quaternion pfnoseConeRotation;
+			Quaternion rotation;
 			Vector3 startPosition;
 			Vector3 endPosition;
 			Vector3 translation;
@@ -77,7 +77,7 @@ namespace artbook_fna
 			start.Decompose(out startScale, out startRotation, out startPosition);
 			end.Decompose(out endScale, out endRotation, out endPosition);
 			Quaternion.Lerp(ref startRotation, ref endRotation,
-			   slerpAmount, out pfnoseConeRotation);
+			   slerpAmount, out rotation);
 			Vector3.Lerp(ref startPosition, ref endPosition,
 			   slerpAmount, out translation);
 			Vector3.Lerp(ref startScale, ref endScale,
@@ -86,7 +86,7 @@ namespace artbook_fna
 			// XNA multiplies row vectors, so in this product scale is applied first, then
 			// rotation, then translation.
 			result = Matrix.CreateScale(scale) *
-					 Matrix.CreateFromQuaternion(pfnoseConeRotation) *
+					 Matrix.CreateFromQuaternion(rotation) *
 					 Matrix.CreateTranslation(translation);
 		}
 

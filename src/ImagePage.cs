@@ -602,16 +602,16 @@ namespace artbook_fna
                 ScrollList(gameTime, InputManager.GetScrollwheelDelta());
             }
 
-            int now = GetHoverIndex();
-            if (now >= 0 && InputManager.GetMouseClick((int)MouseButtons.Left))
+            int hoverIndex = GetHoverIndex();
+            if (hoverIndex >= 0 && InputManager.GetMouseClick((int)MouseButtons.Left))
             {
                 // OnSelect fires only when the selection changes. Clicking the selected entry
                 // again just replays it.
-                if (selectedIndex != now)
+                if (selectedIndex != hoverIndex)
                 {
-                    soundEntries[now].OnSelect();
+                    soundEntries[hoverIndex].OnSelect();
                 }
-                selectedIndex = now;
+                selectedIndex = hoverIndex;
                 PlayAtIndex(gameTime, selectedIndex);
             }
 

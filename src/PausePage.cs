@@ -31,28 +31,28 @@ namespace artbook_fna
             buttonY -= 16;
             // Left group starts MARGIN_MAX left of centre, right group ends MARGIN_MAX right of
             // it; at 1920 wide that is x 560 and x 1360.
-            int mapMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 -
+            int leftMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 -
                 MARGIN_MAX;
 
-            int mmMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth/ 2 +
+            int rightMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth/ 2 +
                 MARGIN_MAX;
 
             // position buttons
 
             if (SoundEffect.MasterVolume <= 0)
             {
-                buttons[0] = new Button(new Vector2(mapMargin, buttonY), "Audio", ButtonAudio, Globals.icon_audio_no);
+                buttons[0] = new Button(new Vector2(leftMargin, buttonY), "Audio", ButtonAudio, Globals.icon_audio_no);
             } else
             {
-                buttons[0] = new Button(new Vector2(mapMargin, buttonY), "Audio", ButtonAudio, Globals.icon_audio);
+                buttons[0] = new Button(new Vector2(leftMargin, buttonY), "Audio", ButtonAudio, Globals.icon_audio);
             }
 
-            buttons[1] = new Button(new Vector2(mapMargin + BUTTON_GAP, buttonY), "Fullscreen", ButtonFullscreen, Globals.icon_fullscreen);
-            buttons[2] = new Button(new Vector2(mapMargin + 180, buttonY), "Resolution", ButtonResolution, Globals.icon_resolution);
-            buttons[3] = new Button(new Vector2(mapMargin + 270, buttonY), "Credits", ButtonCredits, Globals.icon_question);
+            buttons[1] = new Button(new Vector2(leftMargin + BUTTON_GAP, buttonY), "Fullscreen", ButtonFullscreen, Globals.icon_fullscreen);
+            buttons[2] = new Button(new Vector2(leftMargin + 180, buttonY), "Resolution", ButtonResolution, Globals.icon_resolution);
+            buttons[3] = new Button(new Vector2(leftMargin + 270, buttonY), "Credits", ButtonCredits, Globals.icon_question);
 
-            buttons[4] = new Button(new Vector2(mmMargin-180, buttonY), "OK", ButtonExitScreen, Globals.icon_checkmark); // check mark
-            buttons[5] = new Button(new Vector2(mmMargin- BUTTON_GAP, buttonY), "Quit", ButtonQuit, Globals.icon_close); // close icon
+            buttons[4] = new Button(new Vector2(rightMargin-180, buttonY), "OK", ButtonExitScreen, Globals.icon_checkmark); // check mark
+            buttons[5] = new Button(new Vector2(rightMargin- BUTTON_GAP, buttonY), "Quit", ButtonQuit, Globals.icon_close); // close icon
             buttons[5].displaycolor = new Color(160, 0, 0);
 
             Initialize();
@@ -68,20 +68,20 @@ namespace artbook_fna
 
             int buttonY = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight / 2;
             buttonY -= 16;
-            int mapMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 -
+            int leftMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 -
                 MARGIN_MAX;
 
-            int mmMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 +
+            int rightMargin = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 +
                 MARGIN_MAX;
 
             // position buttons
 
-            buttons[0].ForcePosition(new Vector2(mapMargin, buttonY));
-            buttons[1].ForcePosition(new Vector2(mapMargin + BUTTON_GAP, buttonY));
-            buttons[2].ForcePosition(new Vector2(mapMargin + 180, buttonY));
-            buttons[3].ForcePosition(new Vector2(mapMargin + 270, buttonY));
-            buttons[4].ForcePosition(new Vector2(mmMargin-180, buttonY));
-            buttons[5].ForcePosition(new Vector2(mmMargin - BUTTON_GAP,  buttonY));
+            buttons[0].ForcePosition(new Vector2(leftMargin, buttonY));
+            buttons[1].ForcePosition(new Vector2(leftMargin + BUTTON_GAP, buttonY));
+            buttons[2].ForcePosition(new Vector2(leftMargin + 180, buttonY));
+            buttons[3].ForcePosition(new Vector2(leftMargin + 270, buttonY));
+            buttons[4].ForcePosition(new Vector2(rightMargin-180, buttonY));
+            buttons[5].ForcePosition(new Vector2(rightMargin - BUTTON_GAP,  buttonY));
         }
 
         public void ButtonCredits(object sender, EventArgs data)

@@ -54,7 +54,7 @@ namespace artbook_fna
 
             // arrange buttons
 
-            int listPos = (int)(RESBUTTON_BARWIDTH / Math.Max(resolutions.Count-1, 1));
+            int dotSpacing = (int)(RESBUTTON_BARWIDTH / Math.Max(resolutions.Count-1, 1));
 
             Vector2 startPos = new Vector2(getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2
                 - (RESBUTTON_BARWIDTH/2), 
@@ -64,7 +64,7 @@ namespace artbook_fna
             {
                 resolutions[i].SetPosition(startPos);
 
-                startPos += new Vector2(listPos, 0);
+                startPos += new Vector2(dotSpacing, 0);
             }
         }
 

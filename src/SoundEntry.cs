@@ -70,10 +70,10 @@ namespace artbook_fna
             position = _pos;
             titlePos = position;
 
-            var titleLenth = Globals.fontRoundslab20.MeasureString(title);
+            var titleLength = Globals.fontRoundslab20.MeasureString(title);
             // Shift the title left by its own width plus the gap so its right edge ends TEXTGAP
             // pixels before position.
-            titlePos.X -= titleLenth.X + TEXTGAP;
+            titlePos.X -= titleLength.X + TEXTGAP;
 
             // Length shown in seconds with two decimals, e.g. 2345 ms becomes "2.35".
             var durationf = (float)(soundFX.Duration.TotalMilliseconds / 1000.00);

@@ -56,7 +56,7 @@ namespace artbook_fna
             Button buttonWireframe = new Button(new Vector2(buttonSize * 6, 0), "Wireframe", ButtonWireframe, Globals.wireframe);
             controlBar.AddButton(buttonWireframe);
 
-            Button buttonTexture = new Button(new Vector2(buttonSize * 7, 0), "Texture", ButtonTexture, Globals.texture);
+            Button buttonTexture = new Button(new Vector2(buttonSize * 7, 0), "Texture", ButtonTexture, Globals.icon_texture);
             controlBar.AddButton(buttonTexture);
 
             // outside event. Hookup here.

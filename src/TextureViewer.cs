@@ -56,16 +56,16 @@ namespace artbook_fna
             // scale down
 
             int screenheight = Globals.screenManager.getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight -190;
-            int screenwidth = Globals.screenManager.getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth-ACTIVE_LERPTIME;
-            int textureheight = skinTexture.Width;
-            int texturewidth = skinTexture.Height;
+            int screenwidth = Globals.screenManager.getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth - 200;
+            int textureWidth = skinTexture.Width;
+            int textureHeight = skinTexture.Height;
 
 
             // Uniform fit to the smaller ratio, e.g. a 2048-square texture in a 1720 x 890 area
             // gives scale 890/2048, about 0.43.
-            float scale = Math.Min((float)screenwidth / (float)textureheight, (float)screenheight/ (float)texturewidth  );
+            float scale = Math.Min((float)screenwidth / (float)textureWidth, (float)screenheight/ (float)textureHeight  );
 
-            displayRectangle = new Rectangle(0, 0, (int)(textureheight * scale),(int)(texturewidth*scale));
+            displayRectangle = new Rectangle(0, 0, (int)(textureWidth * scale),(int)(textureHeight*scale));
 
             // center
             displayRectangle.X = Globals.screenManager.getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2 - (displayRectangle.Width / 2);
@@ -80,7 +80,7 @@ namespace artbook_fna
             fillRect = new Rectangle(0, 0, Globals.screenManager.getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth,
             Globals.screenManager.getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight);
 
-            displaySizeString = string.Format("{0} x {1}", textureheight, texturewidth);
+            displaySizeString = string.Format("{0} x {1}", textureWidth, textureHeight);
 
 
             var length = Globals.fontRoboto.MeasureString(displaySizeString);

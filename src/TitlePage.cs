@@ -314,17 +314,17 @@ namespace artbook_fna
 				ButtonPauseScreen(null,null);
 			}
 		
-			Vector2 delta;
-			delta = new Vector2();
+			Vector2 mouseFraction;
+			mouseFraction = new Vector2();
 			int backBufferWidth = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth;
 			int backBufferHeight = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight;
 			// The mouse position becomes a 0..1 fraction of the back buffer, so the sway does not
 			// depend on resolution; at the centre both axes lerp to 0.
-			delta.X = InputManager.getMousePosition.X / backBufferWidth;
-			delta.Y = InputManager.getMousePosition.Y / backBufferHeight;
+			mouseFraction.X = InputManager.getMousePosition.X / backBufferWidth;
+			mouseFraction.Y = InputManager.getMousePosition.Y / backBufferHeight;
 			
-			camera.cameraPosition.Z = MathHelper.Lerp(SCREEN_WIGGLE_OFFSET, -SCREEN_WIGGLE_OFFSET,delta.X);
-			camera.cameraPosition.Y = MathHelper.Lerp(SCREEN_WIGGLE_OFFSET, -SCREEN_WIGGLE_OFFSET,delta.Y);
+			camera.cameraPosition.Z = MathHelper.Lerp(SCREEN_WIGGLE_OFFSET, -SCREEN_WIGGLE_OFFSET,mouseFraction.X);
+			camera.cameraPosition.Y = MathHelper.Lerp(SCREEN_WIGGLE_OFFSET, -SCREEN_WIGGLE_OFFSET,mouseFraction.Y);
 
 			base.UpdateInput(gameTime);
 		}
