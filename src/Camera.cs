@@ -122,7 +122,7 @@ namespace artbook_fna
 
             zoomTimer = Math.Min(zoomTimer + gameTime.ElapsedGameTime.Milliseconds, ZOOM_TIME);
 
-            float normalizedValue = (float)zoomTimer / (float)ZOOM_TIME;
+            float normalizedValue = (float)zoomTimer / ZOOM_TIME;
 
             cameraPosition.X = MathHelper.Lerp(zoomStartValue, zoomEndValue, normalizedValue);
             if (normalizedValue >= 1)
@@ -154,7 +154,7 @@ namespace artbook_fna
                     resetLerping = false;
                     distance = defaultDistance;
                 }
-                float normalizedValue = MathHelper.Lerp(0f, 1f, (float)resetTimer / (float)RESET_TIME_MAX);
+                float normalizedValue = MathHelper.Lerp(0f, 1f, (float)resetTimer / RESET_TIME_MAX);
                 float ease = Helpers.smoothstepOut(normalizedValue);
                 
                 cameraPosition = Vector3.Lerp(resetStartPosition, new Vector3(defaultDistance, 0, 0), ease);

@@ -87,11 +87,11 @@ namespace artbook_fna
 			
 			if (controlbarState == ControlbarState.off) 
 			{
-				lerpTimer = (int)Math.Max (lerpTimer - gameTime.ElapsedGameTime.Milliseconds, 0);
+				lerpTimer = Math.Max (lerpTimer - gameTime.ElapsedGameTime.Milliseconds, 0);
 			} 
 			else 
 			{
-				lerpTimer = (int)Math.Min (gameTime.ElapsedGameTime.Milliseconds + lerpTimer, BAR_MOVETIME);
+				lerpTimer = Math.Min (gameTime.ElapsedGameTime.Milliseconds + lerpTimer, BAR_MOVETIME);
 			}
 
 			currentLerp = MathHelper.Lerp (0, 1, lerpTimer / (float)BAR_MOVETIME);

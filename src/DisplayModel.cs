@@ -79,7 +79,7 @@ namespace artbook_fna
 			{
 				hoverTimer = Math.Max(hoverTimer - gameTime.ElapsedGameTime.Milliseconds, 0);
 			}
-			hoverLerp = ((float)hoverTimer/(float)HOVER_LERPTIME);
+			hoverLerp = ((float)hoverTimer/HOVER_LERPTIME);
 		}
 
 		/// <summary>

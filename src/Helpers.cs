@@ -115,7 +115,7 @@ namespace artbook_fna
 			// The sign makes every power end at 0 when x is 0 and at 1 when x is 1. For power 4, y
 			// = 1 - (x-1)^4, so x = 0.5 gives 0.9375.
 			int a = (power % 2) == 0 ? -1 : 1;
-			return (float)(a * (Math.Pow((linearStep - 1), (float)power) + a));
+			return (float)(a * (Math.Pow((linearStep - 1), power) + a));
 		}
 
 		/// <summary>

@@ -172,7 +172,7 @@ namespace artbook_fna
 			{
 				hoverLerpTimer = Math.Max(hoverLerpTimer - gameTime.ElapsedGameTime.Milliseconds, 0);
 			}
-			hoverLerp = ((float)hoverLerpTimer/(float)HOVER_LERPTIME);
+			hoverLerp = ((float)hoverLerpTimer/HOVER_LERPTIME);
 
 			if(lastHover != hover)
 				{

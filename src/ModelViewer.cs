@@ -95,7 +95,7 @@ namespace artbook_fna
             if (!resetLerping && doModelSpin)
             {
                 // At 0.0007 rad per ms, a 16 ms frame turns about 0.011 rad.
-                modelRotation *= Matrix.CreateRotationY((((float)gameTime.ElapsedGameTime.Milliseconds)) * 0.0007f);
+                modelRotation *= Matrix.CreateRotationY(gameTime.ElapsedGameTime.Milliseconds * 0.0007f);
             }
 
             if (!hoverControlbar)

@@ -54,7 +54,7 @@ namespace artbook_fna
 
             // arrange buttons
 
-            int dotSpacing = (int)(RESBUTTON_BARWIDTH / Math.Max(resolutions.Count-1, 1));
+            int dotSpacing = RESBUTTON_BARWIDTH / Math.Max(resolutions.Count-1, 1);
 
             Vector2 startPos = new Vector2(getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth / 2
                 - (RESBUTTON_BARWIDTH/2), 
@@ -205,7 +205,7 @@ namespace artbook_fna
                 hoverTimer = Math.Max(hoverTimer - gameTime.ElapsedGameTime.Milliseconds, 0);
             }
 
-            hoverLerp = (float)hoverTimer / (float)HOVER_MAXTIME;
+            hoverLerp = (float)hoverTimer / HOVER_MAXTIME;
             
             // Rollover sound plays only on the frame hovering begins, not every frame.
             if(isHovering != lastHovering)

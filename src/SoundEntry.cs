@@ -140,7 +140,7 @@ namespace artbook_fna
             if (selectTimer < SELECTTIME)
             {
                 selectTimer = Math.Min(selectTimer + gameTime.ElapsedGameTime.Milliseconds, SELECTTIME);
-                selectLerp = ((float)selectTimer / (float)SELECTTIME);
+                selectLerp = ((float)selectTimer / SELECTTIME);
             }
 
             // reelHoverRect is set in DrawDetails, so it lags one frame and stays empty until the

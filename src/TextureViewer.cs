@@ -63,7 +63,7 @@ namespace artbook_fna
 
             // Uniform fit to the smaller ratio, e.g. a 2048-square texture in a 1720 x 890 area
             // gives scale 890/2048, about 0.43.
-            float scale = Math.Min((float)screenwidth / (float)textureWidth, (float)screenheight/ (float)textureHeight  );
+            float scale = Math.Min((float)screenwidth / textureWidth, (float)screenheight/ textureHeight  );
 
             displayRectangle = new Rectangle(0, 0, (int)(textureWidth * scale),(int)(textureHeight*scale));
 
@@ -106,7 +106,7 @@ namespace artbook_fna
                 activeTimer = Math.Max(activeTimer - gameTime.ElapsedGameTime.Milliseconds, 0);
             }
 
-            activeLerp = (float)activeTimer / (float)ACTIVE_LERPTIME;
+            activeLerp = (float)activeTimer / ACTIVE_LERPTIME;
 
             // update
             if(active)

@@ -120,7 +120,7 @@ namespace artbook_fna
 
 			// Pinned 90 pixels above the bottom edge; Initialize recomputes this when the back
 			// buffer size changes.
-			Vector2 backButtonPosition = new Vector2(20,(int)getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight - 90);
+			Vector2 backButtonPosition = new Vector2(20,getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight - 90);
 			backButton = new BackButton(backButtonPosition, ButtonPauseScreen, Globals.icon_menu, "Menu");
 		}
 
@@ -131,7 +131,7 @@ namespace artbook_fna
 		{
 			//update aspect ration for camera and screen element positions
 			camera.AspectRatio = getGraphicsDevice.GraphicsDevice.Viewport.AspectRatio;
-			Vector2 backButtonPosition = new Vector2(20,(int)getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight - 90);
+			Vector2 backButtonPosition = new Vector2(20,getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight - 90);
 			backButton.ForcePosition(backButtonPosition);
 		}
 
