@@ -83,10 +83,9 @@ namespace artbook_fna
 
             conceptImages = new List<ConceptImageEntry>();
             Vector2 itemPos = new Vector2(0, -IMAGE_GAP);
-            ListEntry[] loadedEntries;
             EntryParser imParser = new EntryParser();
             imParser.doWordWrap = false;
-            loadedEntries = imParser.GenerateEntries("base\\data\\concepts.txt");
+            ListEntry[] loadedEntries = imParser.GenerateEntries("base\\data\\concepts.txt");
             for (int i = 0; i < loadedEntries.Length; ++i)
             {
                 ConceptImageEntry createdItem = new ConceptImageEntry(loadedEntries[i].getModelPath,
@@ -523,10 +522,9 @@ namespace artbook_fna
 
         public SoundPage()
         {
-            ListEntry[] loadedEntries;
             EntryParser eParser = new EntryParser();
             eParser.doWordWrap = false;
-            loadedEntries = eParser.GenerateEntries("base\\data\\sounds.txt");
+            ListEntry[] loadedEntries = eParser.GenerateEntries("base\\data\\sounds.txt");
 
             // The list starts one third across and halfway down the back buffer, with entries 50
             // px apart.
@@ -548,8 +546,7 @@ namespace artbook_fna
             // -1 means nothing is selected. Down then selects index 0, and Up wraps to the last
             // entry via PlayAtIndex.
             selectedIndex = -1;
-            int temp = (int)InputManager.getMousePosition.Y;
-            lastMouseY = temp;
+            lastMouseY = (int)InputManager.getMousePosition.Y;
         }
 
         public void ButtonExit(object sender, EventArgs data)

@@ -43,27 +43,23 @@ namespace artbook_fna
 
         private void LoadModels(string path)
         {
-            ListEntry[] entries;
             EntryParser ep = new EntryParser();
-            entries = ep.GenerateEntries(path);
-            Model[] models = new Model[entries.Length];
+            ListEntry[] entries = ep.GenerateEntries(path);
             for(int i=0;i<entries.Length;i++)
             {
-                // The array is never read; loading through the content manager caches each asset
-                // by path, so later loads of that path reuse it.
-                models[i] = getContentManager.Load<Model>(entries[i].getModelPath);
+                // Loading through the content manager caches each asset by path, so later loads of
+                // that path reuse it.
+                getContentManager.Load<Model>(entries[i].getModelPath);
             }
         }
         private void LoadSounds(string path)
         {
-            ListEntry[] entries;
             EntryParser ep = new EntryParser();
-            entries = ep.GenerateEntries(path);
-            SoundEffect[] sounds = new SoundEffect[entries.Length];
+            ListEntry[] entries = ep.GenerateEntries(path);
             for(int i=0;i<entries.Length;i++)
             {
                 // Sound entries share the model path field.
-                sounds[i] = getContentManager.Load<SoundEffect>(entries[i].getModelPath);
+                getContentManager.Load<SoundEffect>(entries[i].getModelPath);
             }
         }
         public override void Draw2D(GameTime gameTime)

@@ -44,9 +44,6 @@ namespace artbook_fna
 
         private void UpdateLayout()
         {
-            // Measured but not used by the layout below.
-            Vector2 longestString = Globals.fontRoundslab20.MeasureString("99999 x 99999");
-
             int button_y = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight/ 2;
             int button_x = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth /2;
 
@@ -79,11 +76,8 @@ namespace artbook_fna
         /// </summary>
         public void ButtonApply(object sender, ResolutionEventArgs data)
         {
-            int resX = data.resX;
-            int resY = data.resY;
-
-            getGraphicsDevice.PreferredBackBufferWidth = resX;
-            getGraphicsDevice.PreferredBackBufferHeight = resY;
+            getGraphicsDevice.PreferredBackBufferWidth = data.resX;
+            getGraphicsDevice.PreferredBackBufferHeight = data.resY;
             getGraphicsDevice.ApplyChanges();
             Globals.screenManager.ResetBloom();
 

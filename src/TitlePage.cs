@@ -314,8 +314,7 @@ namespace artbook_fna
 				ButtonPauseScreen(null,null);
 			}
 		
-			Vector2 mouseFraction;
-			mouseFraction = new Vector2();
+			Vector2 mouseFraction = new Vector2();
 			int backBufferWidth = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferWidth;
 			int backBufferHeight = getGraphicsDevice.GraphicsDevice.PresentationParameters.BackBufferHeight;
 			// The mouse position becomes a 0..1 fraction of the back buffer, so the sway does not
