@@ -476,7 +476,7 @@ namespace artbook_fna
             spritebatch.Draw(Globals.conceptImage[imageIndex], drawRect, Color.White);
         
             float scale;
-            // While hovering, PopLerp is used for the title scale, presumably passing 1.5 before
+            // While hovering, PopLerp is used for the title scale, passing 1.5 before
             // settling at 1.3. When hover ends, the scale eases linearly back from 1.3 to 1.
             if (hovering) scale = Helpers.PopLerp(1f, 1.5f, 1.3f, hoverLerp);
             else scale = MathHelper.Lerp(1f, 1.3f, hoverLerp);
@@ -584,7 +584,7 @@ namespace artbook_fna
 
             for (int i = 0; i < soundEntries.Count; ++i)
             {
-                // Entries are passed false while the list animates, which presumably keeps hover
+                // Entries are passed false while the list animates, which keeps hover
                 // off until scrolling settles.
                 soundEntries[i].Update(gameTime, !scrolling);
             }
