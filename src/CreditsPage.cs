@@ -54,12 +54,12 @@ namespace artbook_fna
                 0f,
                 new Vector2(label_length.X, 10f), 1f, SpriteEffects.None, 0.5f);
 
-            Vector2 artwork_name_length = Globals.fontRoundslab20.MeasureString(text);
-            Vector2 shadow_offset = new Vector2(-110f, 0f);
+            Vector2 text_length = Globals.fontRoundslab20.MeasureString(text);
+            Vector2 text_offset = new Vector2(-110f, 0f);
             // The credit text is drawn in translucent black, starting 110 px left of the row
             // point, 20 px right of where the label ends.
             getSpriteBatch.DrawString(
-                Globals.fontRoundslab20, text, position + shadow_offset,
+                Globals.fontRoundslab20, text, position + text_offset,
                 Color.Black * 0.8f * getTransition,
                 0f,
                 new Vector2(0f, 0f),
@@ -69,7 +69,7 @@ namespace artbook_fna
             // empty address draws nothing.
             getSpriteBatch.DrawString(
                 Globals.fontRoundslab20, url,
-                position + shadow_offset + new Vector2(artwork_name_length.X + 10f, 0f),
+                position + text_offset + new Vector2(text_length.X + 10f, 0f),
                 Globals.COLOR_TEXT * getTransition,
                 0f,
                 new Vector2(0f, 0f),

@@ -202,9 +202,9 @@ namespace artbook_fna
             {
                 using (FileStream fileStream = File.Open(filepath, FileMode.Open, FileAccess.Read))
                 {
-                    using (StreamReader headerReader = new StreamReader(fileStream))
+                    using (StreamReader reader = new StreamReader(fileStream))
                     {
-                        rawTextBody = headerReader.ReadToEnd();
+                        rawTextBody = reader.ReadToEnd();
                     }
                 }
                 return rawTextBody;
